@@ -110,8 +110,8 @@ public class ByteBuffer
     public void WriteString(string v)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(v);
-        // Length prefix is 2 bytes in BinaryWriter's host order, not reversed like WriteShort.
-        writer.Write((ushort)bytes.Length);
+        // Length prefix is 2 bytes big-endian, as ReadString reads it.
+        writer.Write(Converter.GetBigEndian((ushort)bytes.Length));
         writer.Write(bytes);
     }
 

@@ -150,12 +150,18 @@ public class SyntaxParser : StateMachine<char, SyntaxParser>
 
         public override bool fetch(char input)
         {
-            // A leading '+' or '-' starts a number but is not itself added to value, and these
-            // chars also appear in the operator set listed later, so templates order matters.
+            // A leading '+' or '-' starts a number; these chars also appear in the operator set
+            // listed later, so templates order matters.
             return Char.IsDigit(input) || input == '-' || input == '+';
         }
         public override bool get(char input)
         {
+            if (value.Length == 0 && (input == '-' || input == '+'))
+            {
+                // The sign belongs to the number: a minus is kept, a plus adds nothing.
+                if (input == '-') value += input;
+                return true;
+            }
             if (Char.IsDigit(input) || input == '.')
             {
                 value += input;

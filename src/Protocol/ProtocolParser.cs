@@ -131,7 +131,7 @@ namespace Protocol
 				if (msg.isRequest)
 				{
 					sb.AppendLine("\t--request definition");
-					sb.AppendLine("\tmsg.send = function()");
+					sb.AppendLine("\tmsg.send = function(self)");
 					sb.AppendLine("\t\tlocal buffer = ByteBuffer.New()");
 					foreach (Var var in msg.vars)
 					{
@@ -145,7 +145,7 @@ namespace Protocol
 				if (msg.isResponse)
 				{
 					sb.AppendLine("\t--response definition");
-					sb.AppendLine("\tmsg.read = function(buffer)");
+					sb.AppendLine("\tmsg.read = function(self, buffer)");
 					foreach (Var var in msg.vars)
 					{
 						var.getReadString("\t\t", "self.", sb, 0);
