@@ -117,7 +117,7 @@ public class ByteBuffer
 
     public void WriteBytes(byte[] v)
     {
-        writer.Write((Int32)v.Length);
+        WriteInt(v.Length);
         writer.Write(v);
     }
 

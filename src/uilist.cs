@@ -262,7 +262,7 @@ public class UIList : Proxy
                 // Item count of this line; only the last line can be short, e.g. 7 items at 3 per
                 // line leave 1 in line 2.
                 var c = capLongIndex * capacity + capacity <= items.Count ? capacity : items.Count - capLongIndex * capacity;
-                var w = c * (this.rtPrefab.rect.width + space) - space;
+                var w = c * ((vertical ? this.rtPrefab.rect.width : this.rtPrefab.rect.height) + space) - space;
                 var a = vertical ? rtContent.rect.width / 2 + padding.left / 2 - padding.right / 2 - w / 2 : rtContent.rect.height / 2 + padding.top / 2 - padding.bottom / 2 - w / 2;
                 item.x = (vertical ? a : padding.left) + (vertical ? capShortIndex : capLongIndex) * (rtPrefab.rect.width + spacing.x);
                 item.y = (vertical ? padding.top : a) + (vertical ? capLongIndex : capShortIndex) * (rtPrefab.rect.height + spacing.y);

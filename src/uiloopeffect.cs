@@ -54,12 +54,11 @@ public class UILoopEffect : EventSender
             {
                 case Config.Type.MoveX:
                 {
-                    // The element is first shifted by a; the loop targets use this shifted x, so
-                    // from x0 it runs to x0 + 2a - b and back to x0 + 2a.
+                    // The element is first shifted by a; from there it runs to x0 + a - b and back.
                     rt.anchoredPosition = new Vector3(rt.anchoredPosition.x + cfg.a, rt.anchoredPosition.y);
                     var seq = DOTween.Sequence()
-                                .Append(rt.DOAnchorPosX(rt.anchoredPosition.x + cfg.a - cfg.b, cfg.time))
-                                .Append(rt.DOAnchorPosX(rt.anchoredPosition.x + cfg.a        , cfg.time)).SetLoops(-1);
+                                .Append(rt.DOAnchorPosX(rt.anchoredPosition.x - cfg.b, cfg.time))
+                                .Append(rt.DOAnchorPosX(rt.anchoredPosition.x, cfg.time)).SetLoops(-1);
                     this.sequences.Add(seq);
                     break;
                 }
@@ -67,8 +66,8 @@ public class UILoopEffect : EventSender
                 {
                     rt.anchoredPosition = new Vector3(rt.anchoredPosition.x, rt.anchoredPosition.y + cfg.a);
                     var seq = DOTween.Sequence()
-                                .Append(rt.DOAnchorPosY(rt.anchoredPosition.y + cfg.a - cfg.b, cfg.time))
-                                .Append(rt.DOAnchorPosY(rt.anchoredPosition.y + cfg.a        , cfg.time)).SetLoops(-1);
+                                .Append(rt.DOAnchorPosY(rt.anchoredPosition.y - cfg.b, cfg.time))
+                                .Append(rt.DOAnchorPosY(rt.anchoredPosition.y, cfg.time)).SetLoops(-1);
                     this.sequences.Add(seq);
                     break;
                 }
