@@ -20,7 +20,7 @@ namespace DG.Tweening
         public int loops = 1;
         public LoopType loopType;
         public Ease easeType = Ease.Linear;
-        public TweenCallback onUpdate, onComplete, onKill;
+        public TweenCallback onUpdate, onComplete;
         public object target;
         public bool autoKill = true;
         internal bool active = true, playing = true, startupDone, completed;
@@ -91,7 +91,6 @@ namespace DG.Tweening
             }
             active = false; playing = false;
             TweenManager.Remove(this);
-            onKill?.Invoke();
         }
     }
 
@@ -182,7 +181,6 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.easeType = ease; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
 
         public static Sequence Append(this Sequence s, Tween t) { if (t != null && t.active && t.parent == null) s.Add(t); return s; }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.Add(new CallbackTween(callback, 0)); return s; }
@@ -194,6 +192,5 @@ namespace DG.Tweening
         /// <summary>Stops the tween where it is, or first jumps it to its end when `complete`.</summary>
         public static void Kill(this Tween t, bool complete = false) { if (t != null && t.parent == null) t.DoKill(complete); }
         public static bool IsActive(this Tween t) => t != null && t.active;
-        public static bool IsPlaying(this Tween t) => t != null && t.active && t.playing;
     }
 }

@@ -17,23 +17,11 @@ namespace LuaInterface
         static Lua Of(IntPtr L) => LuaState.LuaOf(L);
 
         public static int lua_gettop(IntPtr L) => Of(L).GetTop();
-        public static void lua_settop(IntPtr L, int top) => Of(L).SetTop(top);
-        public static void lua_pop(IntPtr L, int n) => Of(L).Pop(n);
-        public static void lua_pushnil(IntPtr L) => Of(L).PushNil();
         public static void lua_pushnumber(IntPtr L, double n) => ToLua.PushNumber(Of(L), n);
         public static void lua_pushinteger(IntPtr L, long n) => Of(L).PushInteger(n);
         public static void lua_pushboolean(IntPtr L, bool b) => Of(L).PushBoolean(b);
         public static void lua_pushstring(IntPtr L, string s) => ToLua.Push(L, s);
-        public static void lua_pushlstring(IntPtr L, byte[] b, int len)
-        {
-            var copy = new byte[len];
-            Array.Copy(b, copy, len);
-            Of(L).PushBuffer(copy);
-        }
         public static double lua_tonumber(IntPtr L, int index) => Of(L).ToNumber(index);
-        public static bool lua_toboolean(IntPtr L, int index) => Of(L).ToBoolean(index);
-        public static bool lua_isnil(IntPtr L, int index) => Of(L).IsNil(index);
-        public static LuaType lua_type(IntPtr L, int index) => Of(L).Type(index);
 
         public static double luaL_checknumber(IntPtr L, int index)
         {
@@ -42,7 +30,6 @@ namespace LuaInterface
             return l.ToNumber(index);
         }
 
-        public static long luaL_checkinteger(IntPtr L, int index) => (long)luaL_checknumber(L, index);
 
         public static bool luaL_checkboolean(IntPtr L, int index)
         {
@@ -50,9 +37,6 @@ namespace LuaInterface
             if (l.Type(index) != LuaType.Boolean) throw ToLua.ArgError(L, index, "boolean");
             return l.ToBoolean(index);
         }
-
-        public static string luaL_checkstring(IntPtr L, int index) =>
-            ToLua.CheckString(L, index) ?? throw ToLua.ArgError(L, index, "string");
 
         /// <summary>Records a Lua error for the running wrap (raised when it returns).</summary>
         public static int luaL_throw(IntPtr L, string message)

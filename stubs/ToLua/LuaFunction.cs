@@ -109,8 +109,6 @@ namespace LuaInterface
         public void Call<T1, T2, T3>(T1 a1, T2 a2, T3 a3) => CallArgs(new object[] { a1, a2, a3 });
         public void Call<T1, T2, T3, T4>(T1 a1, T2 a2, T3 a3, T4 a4) => CallArgs(new object[] { a1, a2, a3, a4 });
 
-        /// <summary>Calls and returns every result.</summary>
-        public object[] LazyCall(params object[] args) => CallArgs(args);
 
         public R Invoke<R>()
         {

@@ -173,13 +173,6 @@ namespace LuaInterface
             return new UnityEngine.Vector2(Field("x", 1), Field("y", 2));
         }
 
-        public static LuaByteBuffer CheckByteBuffer(IntPtr L, int index)
-        {
-            var l = LuaState.LuaOf(L);
-            if (l.Type(index) != LuaType.String) throw ArgError(L, index, "string");
-            return new LuaByteBuffer(l.ToBuffer(index, false));
-        }
-
         public static void CheckArgsCount(IntPtr L, int count)
         {
             int n = LuaState.LuaOf(L).GetTop();

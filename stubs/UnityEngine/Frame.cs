@@ -20,7 +20,6 @@ namespace UnityEngine
         public static float time { get { return s_Time; } }
         public static float deltaTime { get { return s_Delta; } }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return s_Frame; } }
 
         internal static void Advance(float dt)
         {

@@ -26,7 +26,6 @@ namespace UnityEngine
             set { var c = this as Component; if ((object)c != null) { if ((object)c.m_GameObject != null) c.m_GameObject.name = value; } else m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_InstanceID; }
 
         static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
 
@@ -59,7 +58,6 @@ namespace UnityEngine
         // Destroy inside a frame happens at the end of that frame, as in Unity; outside a frame
         // (host or test code) it happens at once.
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -353,7 +351,6 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
     }
 
