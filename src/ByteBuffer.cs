@@ -179,9 +179,8 @@ public class ByteBuffer
 
     public string ReadString()
     {
-        // Reads a big-endian 16-bit length; values above 32767 come out negative and the array
-        // allocation throws.
-        short len = ReadShort();
+        // Reads a big-endian 16-bit length, unsigned as WriteString writes it.
+        int len = (ushort)ReadShort();
         byte[] buffer = new byte[len];
         buffer = reader.ReadBytes(len);
         return Encoding.UTF8.GetString(buffer);

@@ -257,7 +257,7 @@ public class CMain : MonoBehaviour
 
         if (width * 1.5 < Screen.width)
         {
-            width = Screen.width * 1.5f;
+            width = Screen.width / 1.5f;
         }
 
         // Height always follows the 9:16 design ratio, not the device ratio.

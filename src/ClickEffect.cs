@@ -46,7 +46,7 @@ public class ClickEffect : EventSender
         switch (type)
         {
             case Type.Scale:
-                transform.DOScale(scaleTo, scaleDownTime);
+                tweener = transform.DOScale(scaleTo, scaleDownTime);
                 break;
             case Type.Flash:
                 image.color = flashStartColor;
@@ -63,6 +63,7 @@ public class ClickEffect : EventSender
         switch (type)
         {
             case Type.Scale:
+                tweener.Kill();
                 transform.DOScale(1, scaleUpTime);
                 break;
             case Type.Flash:

@@ -7,6 +7,7 @@ public static class LuaBinder
 	{
 		UnityEngine_AnimationBlendModeWrap.Register(L);
 		UniClipboardWrap.Register(L);
+		ProxyWrap.Register(L);
 		UIListWrap.Register(L);
 		UITabWrap.Register(L);
 		UITabsWrap.Register(L);

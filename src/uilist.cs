@@ -447,7 +447,7 @@ public class UIList : Proxy
         if (item != null)
         {
             // A null item scrolls to the start.
-            p = vertical ? item.y + padding.left : item.x;
+            p = vertical ? item.y : item.x;
         } 
         // Keeps the offset within the scrollable range.
         p = Mathf.Min(p, vertical ? (rtContent.rect.height - rtView.rect.height) : (rtContent.rect.width - rtView.rect.width));

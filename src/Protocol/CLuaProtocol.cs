@@ -98,6 +98,16 @@ namespace Protocol
             innerType = "Byte";
             value = "false";
         }
+
+        public override void getReadString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        {
+            sb.AppendLine(preffix + string.Format("{0}{1} = buffer:ReadByte() ~= 0", path, name));
+        }
+
+        public override void getWriteString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        {
+            sb.AppendLine(preffix + string.Format("buffer:WriteByte({0}{1} and 1 or 0)", path, name));
+        }
     }
 
     public class Byte : Var

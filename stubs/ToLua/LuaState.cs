@@ -121,7 +121,7 @@ return M
             if (lua.LoadString(Bootstrap, "=tolua") != LuaStatus.OK) throw new LuaException(lua.ToString(-1, false));
             lua.PushLightUserData(ErrTag);
             lua.PushCFunction(Keep<KeraLua.LuaFunction>(GcObject));
-            lua.PushCFunction(Trampoline(ToLua.op_ToString));
+            lua.PushCFunction(Keep(Trampoline(ToLua.op_ToString)));
             Check(lua.PCall(3, 1, 0));
             lua.PushCopy(-1);
             helpers = lua.Ref(LuaRegistry.Index);

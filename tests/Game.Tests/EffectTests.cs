@@ -44,6 +44,11 @@ public class EffectTests
         ((IPointerUpHandler)c).OnPointerUp(Ev());
         Host.RunFrames(2, 0.1f);
         Assert.Equal(1f, g.transform.localScale.x, 4);
+        ((IPointerDownHandler)c).OnPointerDown(Ev());
+        Host.RunFrame(0.05f);
+        ((IPointerUpHandler)c).OnPointerUp(Ev());
+        Host.RunFrames(3, 0.1f);
+        Assert.Equal(1f, g.transform.localScale.x, 4);
 
         var img = Flash(null, null).GetComponent<Image>();
         ((IPointerDownHandler)img.GetComponent<ClickEffect>()).OnPointerDown(Ev());

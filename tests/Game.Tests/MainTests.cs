@@ -12,17 +12,19 @@ public class MainTests
         TestEnv.CopyDir(Path.Combine(TestEnv.Src, "StreamingAssets", "lua"), CGameUtil.DataPath + "lua");
     }
 
-    [Fact]
-    public void MainStartsLuaTicksSetsResolutionAndQuits()
+    [Theory]
+    [InlineData(1080, 1920, 720, 1280)]
+    [InlineData(1440, 2560, 960, 1706)]
+    public void MainStartsLuaTicksSetsResolutionAndQuits(int w, int h, int setW, int setH)
     {
         Unpacked();
-        Screen.width = 1080; Screen.height = 1920;
+        Screen.width = w; Screen.height = h;
         lock (Crasheye.Logs) Crasheye.Logs.Clear();
         Host.LoadScene("Main");
         Assert.Contains("luaMain.start", TestEnv.Logs);
         Host.RunFrames(3);
         Assert.Equal(3, TestEnv.Logs.Count(l => l == "luaMain.update"));
-        Assert.Equal((720, 1280), (Screen.width, Screen.height));
+        Assert.Equal((setW, setH), (Screen.width, Screen.height));
         Debug.LogError("boom");
         Assert.Contains("Error: boom", Crasheye.Logs);
         Host.Quit();

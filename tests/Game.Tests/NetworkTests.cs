@@ -181,6 +181,10 @@ end");
         Assert.Equal("héllo", r.ReadString());
         Assert.Equal(new byte[] { 9, 8 }, r.ReadBytes());
         Assert.Equal(-7, r.ReadInt());
+        string big = new string('s', 40000);
+        var bw = new ByteBuffer();
+        bw.WriteString(big);
+        Assert.Equal(big, new ByteBuffer(bw.ToBytes()).ReadString());
     }
 
     [Fact]

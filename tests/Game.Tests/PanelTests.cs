@@ -49,10 +49,9 @@ public class UITabsTests
         var tabs = root.AddComponent<UITabs>();
         tabs.tabs = tab;
         root.SetActive(true);
-        lua.DoString("function P:sel(t) rec('sel', t) end function P:desel(t) rec('desel', t) end");
-        tabs.setProxy(lua.GetTable("P"), "onSelect", lua.GetFunction("P.sel"));
-        tabs.setProxy(lua.GetTable("P"), "onDeselect", lua.GetFunction("P.desel"));
         lua["tabs"] = tabs;
+        lua.DoString("function P:sel(t) rec('sel', self, t) end function P:desel(t) rec('desel', self, t) end");
+        lua.DoString("tabs:setProxy(P, 'onSelect', P.sel) tabs:setProxy(P, 'onDeselect', P.desel)");
         return tabs;
     }
 
@@ -63,10 +62,10 @@ public class UITabsTests
     {
         Build();
         Rec.Click(tab[1]);
-        Assert.Equal("(sel,tab1)", Rec.Take(lua));
+        Assert.Equal("(sel,P,tab1)", Rec.Take(lua));
         Assert.Equal("True False True", Shown(tab[1]));
         lua.DoString("tabs:select(0)");
-        Assert.Equal("(desel,tab1)(sel,tab0)", Rec.Take(lua));
+        Assert.Equal("(desel,P,tab1)(sel,P,tab0)", Rec.Take(lua));
         Assert.Equal("False True False", Shown(tab[1]));
         Assert.Equal("True False True", Shown(tab[0]));
         Assert.True(tab[0].selected && !tab[1].selected);
@@ -78,7 +77,7 @@ public class UITabsTests
         Build();
         lua["t2"] = tab[2];
         lua.DoString("tabs:selectTab(t2)");
-        Assert.Equal("(sel,tab2)", Rec.Take(lua));
+        Assert.Equal("(sel,P,tab2)", Rec.Take(lua));
         Assert.True(tab[2].active.activeSelf && !tab[2].inactive.activeSelf);
         Rec.Click(tab[2]);
         Assert.Equal("", Rec.Take(lua));

@@ -21,6 +21,8 @@ message request response Login 1001 {
 	float rate = 1.5;
 	double ratio = 0.25;
 	string who = ""hero"";
+	bool on = true;
+	bool off;
 	Item best;
 	int[] ids;
 	Row[] rows;
@@ -51,16 +53,17 @@ defaults = dump(protocol.Login()) .. ' ' .. dump(protocol.Row())
 sent = protocol.Login()
 sent.hp, sent.lv, sent.gold, sent.rate, sent.ratio, sent.who = -70000, 250, -6000000000, 2.5, -0.125, 'héros'
 sent.best.id, sent.best.name = 9, ''
+sent.on, sent.off = false, true
 sent.ids = {1, -2, 3}
 sent.rows = {{cells = {4, -5}, item = {id = 1, name = 'a'}}, protocol.Row()}
 function luaMain:onConnectServer() sent:send() end
 function ProtocolManager.recieve(b) got = protocol.Login() got:read(b) got = dump(got) end");
-            Assert.Equal("{best={id=7,name=sword},gold=5000000000,hp=-1,id=1001,ids={},lv=3,rate=1.5,ratio=0.25,rows={},who=hero}"
+            Assert.Equal("{best={id=7,name=sword},gold=5000000000,hp=-1,id=1001,ids={},lv=3,off=false,on=true,rate=1.5,ratio=0.25,rows={},who=hero}"
                 + " {cells={},item={id=7,name=sword}}", lua["defaults"]);
             Assert.Equal("Login", lua["protocol.reflections.1001"]);
             NetworkTests.Connect(lua, server.Port);
             Assert.True(Host.RunUntil(() => lua["got"] != null, 5));
-            string want = "{best={id=9,name=},gold=-6000000000,hp=-70000,id=1001,ids={1=1,2=-2,3=3},lv=250,rate=2.5,ratio=-0.125,"
+            string want = "{best={id=9,name=},gold=-6000000000,hp=-70000,id=1001,ids={1=1,2=-2,3=3},lv=250,off=true,on=false,rate=2.5,ratio=-0.125,"
                 + "rows={1={cells={1=4,2=-5},item={id=1,name=a}},2={cells={},item={id=7,name=sword}}},who=héros}";
             lua.DoString("sent = dump(sent)");
             Assert.Equal(want, lua["sent"]);

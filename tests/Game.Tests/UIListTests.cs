@@ -32,10 +32,9 @@ public class UIListTests
         list.poolSize = pool;
         if (pad != null) { list.padding = pad; list.spacing = new Vector2(10, 5); }
         root.SetActive(true);
-        lua.DoString("S = '' H = {} function H:show(item, n) S = S .. '+' .. n end function H:hide(item, n) S = S .. '-' .. n end");
-        list.setProxy(lua.GetTable("H"), "onItemShow", lua.GetFunction("H.show"));
-        list.setProxy(lua.GetTable("H"), "onItemHide", lua.GetFunction("H.hide"));
         lua["list"] = list;
+        lua.DoString("S = '' H = {} function H:show(item, n) assert(self == H) S = S .. '+' .. n end function H:hide(item, n) assert(self == H) S = S .. '-' .. n end");
+        lua.DoString("list:setProxy(H, 'onItemShow', H.show) list:setProxy(H, 'onItemHide', H.hide)");
         return list;
     }
 
@@ -53,6 +52,7 @@ public class UIListTests
     {
         var list = Build(D.Vertical, A.Normal, 100, 300);
         Assert.Equal("+r1+r2+r3", Run("for i = 1, 5 do list:addItem('r' .. i) end list:refresh()"));
+        Assert.Throws<LuaException>(() => lua.DoString("list:setProxy('onItemShow', H.show)"));
         Assert.Equal("item0 item1 item2", Shown(list));
         var sr = list.view.GetComponent<ScrollRect>();
         lua["S"] = "";
@@ -103,8 +103,9 @@ public class UIListTests
     public void MoveSlideAndLoopItems(D dir)
     {
         bool v = dir == D.Vertical;
-        var list = Build(dir, A.Normal, v ? 100 : 300, v ? 300 : 100);
+        var list = Build(dir, A.Normal, v ? 110 : 300, v ? 300 : 100);
         Vector2 At(float p) => v ? new Vector2(0, p) : new Vector2(-p, 0);
+        if (v) list.padding = new RectOffset(10, 0, 0, 0);
         Run("for i = 1, 10 do list:addItem('r' .. i, i) end list:refresh()");
         Assert.Equal("-r1-r2-r3+r6+r7+r8", Run("list:moveTo(list:getItem(5))"));
         Assert.Equal(At(500), list.RectContent.anchoredPosition);
