@@ -144,7 +144,7 @@ public class CHotUpdate : MonoBehaviour
 			progressBar.maxValue = maxHotUpdateNum;
 			if (progressBar.value < curHotUpdateNum) 
 			{
-				progressBar.value += Time.deltaTime * Mathf.Max (8, (curHotUpdateNum - progressBar.value) * 8);
+				progressBar.value = Mathf.Min (curHotUpdateNum, progressBar.value + Time.deltaTime * Mathf.Max (8, (curHotUpdateNum - progressBar.value) * 8));
 			}
 			progressTxt.text = curHotUpdateNum + "/" + maxHotUpdateNum;
 
@@ -326,7 +326,8 @@ public class CHotUpdate : MonoBehaviour
 
 		yield return temp_www;
 		Debug.LogError ("tishen : " + temp_www.text);
-		JsonData jd = JsonMapper.ToObject(temp_www.text);
+		JsonData jd = JsonMapper.ToObject(temp_www.error == null ? temp_www.text : "{}");
+		temp_www.Dispose ();
 		Debug.LogError ("the value of isreviewing is " + (((IDictionary)jd).Contains ("isreviewing") ? (string)jd ["isreviewing"] : string.Empty));
 
 		if (((IDictionary)jd).Contains ("isreviewing") && (string)jd ["isreviewing"] == "1") 
@@ -591,6 +592,7 @@ public class CHotUpdate : MonoBehaviour
 
 				popupPanel.SetActive (true);
 
+				www.Dispose ();
 				yield break;
 			}
 			www.Dispose ();

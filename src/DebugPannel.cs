@@ -256,6 +256,9 @@ public class DebugPannel : MonoBehaviour
 
 	public void onClickText(int index)
 	{
+		// A blank row has no details.
+		if (index >= details.Count)
+			return;
 		txtDetail.text = details [index];
 		obj2.SetActive (true);
 	}

@@ -39,7 +39,7 @@ public class SocketClient
     /// </summary>
     public bool IsConnected()
     {
-        return client.Connected;
+        return client != null && client.Connected;
     }
 
     /// <summary>
@@ -47,6 +47,7 @@ public class SocketClient
     /// </summary>
     void ConnectServer(string host, int port)
     {
+        Close();
         client = null;
         try
         {
@@ -108,6 +109,10 @@ public class SocketClient
             }
             OnDisconnected(DisType.Disconnect, ((int)ex.SocketErrorCode).ToString());
         }
+        catch (Exception ex)
+        {
+            OnDisconnected(DisType.Exception, ex.Message);
+        }
     }
     /// <summary>
     /// 写数据
@@ -142,6 +147,8 @@ public class SocketClient
     /// </summary>
     void OnRead(IAsyncResult asr)
     {
+        // Read once: Close on another thread may null the field during this callback.
+        TcpClient client = this.client;
         int bytesRead = 0;
         if (client == null)
         {
@@ -248,6 +255,10 @@ public class SocketClient
         catch (SocketException ex)
         {
             OnDisconnected(DisType.Exception, ((int)ex.SocketErrorCode).ToString());
+        }
+        catch (Exception ex)
+        {
+            OnDisconnected(DisType.Exception, ex.Message);
         }
     }
     /// <summary>
@@ -357,12 +368,10 @@ public class SocketClient
         {
             lock (client)
             {
-                if (client != null && client.Connected)
+                if (client != null)
                 {
-                    if (client.Connected)
-                    {
-                        client.Close();
-                    }
+                    // A client still connecting is closed too, so its socket is not leaked.
+                    client.Close();
                     client = null;
                 }
             }

@@ -47,7 +47,7 @@ public class StateMachine<Input, InstanceMachine> where InstanceMachine : class
         }
     }
 
-    Stack<State> stateStack = new Stack<State>();
+    protected Stack<State> stateStack = new Stack<State>();
     List<State> templates = new List<State>();
 
     public StateMachine() { }

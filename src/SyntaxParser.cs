@@ -69,6 +69,8 @@ public class SyntaxParser : StateMachine<char, SyntaxParser>
                     else if (input == '*')
                     {
                         multipleLine = true;
+                        // The opener's '*' is not kept as last, so it cannot also close the comment.
+                        return true;
                     }
                     else
                     {
@@ -158,8 +160,9 @@ public class SyntaxParser : StateMachine<char, SyntaxParser>
         {
             if (value.Length == 0 && (input == '-' || input == '+'))
             {
-                // The sign belongs to the number: a minus is kept, a plus adds nothing.
-                if (input == '-') value += input;
+                // The sign belongs to the number: a minus is kept, a plus is dropped when the
+                // number is emitted.
+                value += input;
                 return true;
             }
             if (Char.IsDigit(input) || input == '.')
@@ -167,10 +170,20 @@ public class SyntaxParser : StateMachine<char, SyntaxParser>
                 value += input;
                 return true;
             }
+            else if (value == "-" || value == "+")
+            {
+                // A sign without digits is an operator: replaces this state with an operator
+                // already holding it, and the current char is reprocessed by it.
+                OperatorState newState = new OperatorState();
+                newState.value += value;
+                mc.pop();
+                mc.push(newState);
+                return false;
+            }
             else
             {
                 this.finish = true;
-                mc.onWord(new Word(Word.Type.Number, value));
+                mc.onWord(new Word(Word.Type.Number, value.TrimStart('+')));
                 return false;
             }
         }
@@ -211,10 +224,9 @@ public class SyntaxParser : StateMachine<char, SyntaxParser>
         }
         public override bool get(char input)
         {
-            // Single-char tokens finish immediately; they are emitted with type Operator, not
-            // Special.
+            // Single-char tokens finish immediately.
             this.finish = true;
-            mc.onWord(new Word(Word.Type.Operator, input.ToString()));
+            mc.onWord(new Word(Word.Type.Special, input.ToString()));
             return true;
         }
     }
@@ -266,12 +278,15 @@ public class SyntaxParser : StateMachine<char, SyntaxParser>
         s = str;
         isSendPosition = sendPosition;
         result = new List<Word>();
-        // A token still open at the end of input is never emitted, because no following char
-        // finishes it.
+        // Nothing left open by an earlier parse carries over.
+        stateStack.Clear();
         for (i = 0; i != s.Length; ++i)
         {
             get(s[i]);
         }
+        // A line end finishes a token still open at the end of input; an open string or block
+        // comment is dropped.
+        get('\n');
         return result;
     }
 

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class UIImage : Image
 {
     private PolygonCollider2D polygonCollider;
+    private Texture2D hollowTex;
 
 	protected override void Awake()
 	{
@@ -64,7 +65,10 @@ public class UIImage : Image
 	/// </summary>
 	public void setHollws(Rect[] hollows)
 	{
-		Texture2D tex = new Texture2D((int)rectTransform.sizeDelta.x, (int)rectTransform.sizeDelta.y, TextureFormat.Alpha8, false);
+		// The mask of an earlier call is released.
+		if (hollowTex != null)
+			Destroy(hollowTex);
+		Texture2D tex = hollowTex = new Texture2D((int)rectTransform.sizeDelta.x, (int)rectTransform.sizeDelta.y, TextureFormat.Alpha8, false);
 		Color fc = new Color(0, 0, 0, 1f);
 		Color[] fca = new Color[tex.width * tex.height];
 		for(int i = 0;i!=fca.Length;i++)

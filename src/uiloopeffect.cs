@@ -45,7 +45,9 @@ public class UILoopEffect : EventSender
         valid = true;
         var rt = base.GetComponent<RectTransform>();
 
-        // Each config adds one endless two-leg loop; the full cycle takes 2 * time seconds.
+        // Each config adds one endless two-leg loop; the full cycle takes 2 * time seconds. Loops
+        // of an earlier start are killed where they stand.
+        sequences.ForEach(s => s.Kill(false));
         sequences.Clear();
         for (int i = 0; i != configs.Length; ++i)
         {

@@ -113,9 +113,14 @@ public class EffectTests
             Assert.Equal(ss[i], rt.localScale.x, 3);
         }
         Host.RunFrame(0.5f);
+        // Started again without stop: the old loops end, the new one runs from -5 + 10 to 5 - 30 and back.
+        fx.start();
+        Host.RunFrame(1f);
+        Assert.Equal(-25f, rt.anchoredPosition.x, 3);
+        Host.RunFrame(0.5f);
         fx.stop();
         Host.RunFrames(3, 0.5f);
-        Assert.Equal(-5f, rt.anchoredPosition.x, 3);
+        Assert.Equal(-10f, rt.anchoredPosition.x, 3);
 
         var late = Loop(Cfg(T.MoveX, 10, 30));
         late.stop();

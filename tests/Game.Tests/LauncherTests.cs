@@ -91,8 +91,15 @@ public class LauncherTests : IDisposable
         string release = Release("1.0.0.1", ("lua/framework/luaMain.lua", LuaMain + "\nprint('v2')"),
             ("f1.txt", "file 1"), ("lua/extra.lua", "x = 1"), ("../outside.txt", null));
         File.Delete(Path.Combine(release, "f1.txt")); // unchanged: downloading it would fail
-        Launch(release, dataPath: Package());
-        Assert.True(Host.RunUntil(MainStarted));
+        CHotUpdate hu = Launch(release, dataPath: Package());
+        // Frames of a second: the bar never runs ahead of the files downloaded so far.
+        bool ahead = false;
+        Assert.True(Host.RunUntil(() =>
+        {
+            if (hu != null && hu.progressTxt.text.Contains('/')) ahead |= hu.progressBar.value > int.Parse(hu.progressTxt.text.Split('/')[0]);
+            return MainStarted();
+        }, deltaTime: 1f));
+        Assert.False(ahead);
         Assert.Contains("v2", TestEnv.Logs);
         Assert.Equal("x = 1", File.ReadAllText(Data("lua/extra.lua")));
         Assert.Equal("1.0.0.1", File.ReadAllText(Data("version.txt")));

@@ -147,6 +147,8 @@ end");
             Expect(lua, "connect:101");
             lua.DoString("networkMgr:AddEvent(105, ByteBuffer.New())");
             Expect(lua, "connect:101 user:105 exception:client.Connected is false");
+            lua.DoString("connected = networkMgr:IsConnected()");
+            Assert.Equal(false, lua["connected"]);
             peer.ReceiveTimeout = 2000;
             Assert.Equal(0, peer.GetStream().Read(new byte[16], 0, 16));
         }
@@ -181,6 +183,7 @@ end");
         Assert.Equal("héllo", r.ReadString());
         Assert.Equal(new byte[] { 9, 8 }, r.ReadBytes());
         Assert.Equal(-7, r.ReadInt());
+        Assert.Equal("3FC00000", Convert.ToHexString(BitConverter.GetBytes(Converter.GetBigEndian(1.5f))));
         string big = new string('s', 40000);
         var bw = new ByteBuffer();
         bw.WriteString(big);

@@ -94,5 +94,11 @@ function ProtocolManager.recieve(b) got = protocol.Login() got:read(b) got = dum
         Assert.Equal(W.Name, words[10].type);
         // A word's position is where the tokenizer stands when it ends it.
         Assert.Equal("1:7 1:12 1:17 1:20 1:24 1:27 1:30 1:32 1:33 1:34 4:5", string.Join(" ", words.Select(w => w.row + ":" + w.col)));
+        // A sign without digits is an operator; the last word ends with the text; an open string does not reach the next parse.
+        var sp = new SyntaxParser();
+        Assert.Equal(new[] { "a:Name", "-:Operator", "b:Name", "x:Name", "-=:Operator", "1:Number" },
+            sp.parse("a - b x -= 1").Select(w => w.value + ":" + w.type));
+        Assert.Empty(sp.parse("\"open"));
+        Assert.Equal(new[] { "y" }, sp.parse("y").Select(w => w.value));
     }
 }
