@@ -18,7 +18,7 @@ public class CGameUtil
 	/// </summary>
 	public static string DataPath {
 		get {
-			string g = "xinshuihu".ToLower();
+			string g = AppConst.AppName.ToLower();
 			if (Application.isMobilePlatform) {// iOS与Android
                 // The path ends with "/" so callers can append file names directly, as with
                 // "version.txt" below.

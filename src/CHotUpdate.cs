@@ -55,7 +55,7 @@ public class CHotUpdate : MonoBehaviour
 		} 
 		Debug.Log (SystemInfo.deviceModel + " " + canvasScaler.matchWidthOrHeight);
 
-		if (CGameUtil.GetPlatform () == 2) 
+		if (CGameUtil.GetPlatform () == CGameConst.RuntimePlatform.Windows) 
 		{
 			imgBg.sprite = CGameUtil.LoadLocalTexture ("/../bg.jpg");
 		}

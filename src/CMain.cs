@@ -57,7 +57,7 @@ public class CMain : MonoBehaviour
         DontDestroyOnLoad(gameObject);  //防止销毁自己
         CheckExtractResource(); //释放资源
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
-        Application.targetFrameRate = 60;   // 设置帧率为60
+        Application.targetFrameRate = AppConst.GameFrameRate;   // 设置帧率为60
     }
 
     

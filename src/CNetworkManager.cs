@@ -15,12 +15,12 @@ public class CNetworkManager
     /// Event ids shared with the socket client; 0 is a server message, the rest are connection
     /// states.
     /// </summary>
-    private const int EventMessage = 0;
-    private const int EventConnected = 101;
-    private const int EventConnectException = 102;
-    private const int EventDisconnected = 103;
-    private const int EventReconnected = 104;
-    private const int EventUserDisconnected = 105;
+    public const int EventMessage = 0;
+    public const int EventConnected = 101;
+    public const int EventConnectException = 102;
+    public const int EventDisconnected = 103;
+    public const int EventReconnected = 104;
+    public const int EventUserDisconnected = 105;
 
     private static CNetworkManager _instance = null;
 

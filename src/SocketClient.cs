@@ -86,7 +86,7 @@ public class SocketClient
             client.EndConnect(asr);
             if (client.Connected)
             {
-                CNetworkManager.Inst.AddEvent(101, new ByteBuffer());
+                CNetworkManager.Inst.AddEvent(CNetworkManager.EventConnected, new ByteBuffer());
                 outStream = client.GetStream();
                 client.GetStream().BeginRead(byteBuffer, 0, MAX_READ, new AsyncCallback(OnRead), null);
             }
@@ -191,10 +191,10 @@ public class SocketClient
     void OnDisconnected(DisType dis, string msg)
     {
         Close();   //关掉客户端链接
-        int protocal = dis == DisType.Exception ? 102 : 103;
+        int eventId = dis == DisType.Exception ? CNetworkManager.EventConnectException : CNetworkManager.EventDisconnected;
         ByteBuffer buffer = new ByteBuffer();
         buffer.WriteUTF(msg);
-        CNetworkManager.Inst.AddEvent(protocal, buffer);
+        CNetworkManager.Inst.AddEvent(eventId, buffer);
     }
 
     /// <summary>
@@ -243,7 +243,7 @@ public class SocketClient
             client.EndConnect(asr);
             if (client.Connected)
             {
-                CNetworkManager.Inst.AddEvent(104, new ByteBuffer());
+                CNetworkManager.Inst.AddEvent(CNetworkManager.EventReconnected, new ByteBuffer());
                 outStream = client.GetStream();
                 client.GetStream().BeginRead(byteBuffer, 0, MAX_READ, new AsyncCallback(OnRead), null);
             }
@@ -348,7 +348,7 @@ public class SocketClient
         BinaryReader r = new BinaryReader(ms);
         byte[] message = r.ReadBytes((int)(ms.Length - ms.Position));
         ByteBuffer buffer = new ByteBuffer(message);
-        CNetworkManager.Inst.AddEvent(0, buffer);
+        CNetworkManager.Inst.AddEvent(CNetworkManager.EventMessage, buffer);
     }
 
     /// <summary>
