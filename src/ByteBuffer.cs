@@ -181,8 +181,7 @@ public class ByteBuffer
     {
         // Reads a big-endian 16-bit length, unsigned as WriteString writes it.
         int len = (ushort)ReadShort();
-        byte[] buffer = new byte[len];
-        buffer = reader.ReadBytes(len);
+        byte[] buffer = reader.ReadBytes(len);
         return Encoding.UTF8.GetString(buffer);
     }
 
@@ -246,8 +245,7 @@ public class ByteBuffer
         byte[] buffer = new byte[len];
         for (int i = 0; i < len; i++)
             buffer[i] = ReadByte();
-        string str = Encoding.UTF8.GetString(buffer);
-        return str;
+        return Encoding.UTF8.GetString(buffer);
     }
 
     public void WriteUTF(string str)
@@ -285,16 +283,16 @@ public class ByteBuffer
         if (len < 0x80)
         {
             // One-byte form: 10 becomes 0x8A.
-            stream.WriteByte(Convert.ToByte((uint)len + 128));
+            stream.WriteByte(Convert.ToByte(len + 128));
             return 1;
         }
         if (len < 0x4000)
         {
             // Two-byte form: 200 becomes 0x40C8.
-            writer.Write(Converter.GetBigEndian(Convert.ToUInt16((uint)len + 0x4000)));
+            writer.Write(Converter.GetBigEndian(Convert.ToUInt16(len + 0x4000)));
             return 2;
         }
-        writer.Write(Converter.GetBigEndian(Convert.ToInt32(len) + 0x20000000));
+        writer.Write(Converter.GetBigEndian(len + 0x20000000));
         return 4;
     }
 }

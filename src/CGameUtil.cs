@@ -223,8 +223,7 @@ public class CGameUtil
 	public static Sprite TransToSprite (Texture2D t)
 	{
 		// Uses the full texture rect with the pivot at the bottom-left corner.
-		Sprite sp = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
-		return sp;
+		return Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
 	}
 
 	public static Sprite LoadLocalTexture (string texName)

@@ -261,7 +261,7 @@ public class CMain : MonoBehaviour
         }
 
         // Height always follows the 9:16 design ratio, not the device ratio.
-        height = (width * DesignHeight )/ (float)DesignWidth;
+        height = (width * DesignHeight )/ DesignWidth;
 
         Screen.SetResolution((int)width, (int)height, true);
 

@@ -8,8 +8,7 @@ public class Colors : object {
 		int a2 = Mathf.RoundToInt (color.b * 255);
 		int a3 = Mathf.RoundToInt (color.a * 255);
 
-		string s = String.Format ("#{0:X2}{1:X2}{2:X2}{3:X2}", a0, a1, a2, a3);
-		return s;
+		return String.Format ("#{0:X2}{1:X2}{2:X2}{3:X2}", a0, a1, a2, a3);
 	}
 
 	/// <summary>

@@ -119,8 +119,7 @@ public class SocketClient
     /// </summary>
     void WriteMessage(byte[] message)
     {
-        MemoryStream ms = null;
-        using (ms = new MemoryStream())
+        using (MemoryStream ms = new MemoryStream())
         {
             ms.Position = 0;
             BinaryWriter writer = new BinaryWriter(ms);
@@ -404,7 +403,7 @@ public class SocketClient
         var curBytes = br.BaseStream.Length - br.BaseStream.Position;
         if (curBytes > 0)
         {
-            int first = (int)(br.ReadByte() & 0xFF);    //读一个 Byte
+            int first = br.ReadByte() & 0xFF;    //读一个 Byte
             br.BaseStream.Position--;                   //位置归零
             if (first >= 0x80)
                 return 1;
@@ -419,7 +418,7 @@ public class SocketClient
 
     public int GetBodyLength(BinaryReader br)
     {
-        int first = (int)(br.ReadByte() & 0xFF);    //读一个 Byte
+        int first = br.ReadByte() & 0xFF;    //读一个 Byte
         br.BaseStream.Position--;                   //位置归零
         if (first >= 0x80)
         {
@@ -444,7 +443,7 @@ public class SocketClient
     }
     public int ReadLength(BinaryReader br)
     {
-        int first = (int)(br.ReadByte() & 0xFF);    //读一个 Byte
+        int first = br.ReadByte() & 0xFF;    //读一个 Byte
         if (first >= 0x80)
         {
             return (first - 0x80);
@@ -454,15 +453,11 @@ public class SocketClient
             br.BaseStream.Position--;               //位置归零
             if (first >= 0x40)
             {
-                UInt16 value1 = br.ReadUInt16();
-                UInt16 value2 = Converter.GetBigEndian(value1);
-                return (value2 - 0x4000);
+                return Converter.GetBigEndian(br.ReadUInt16()) - 0x4000;
             }
             else if (first >= 0x20)
             {
-                int value1 = br.ReadInt32();
-                int value2 = Converter.GetBigEndian(value1);
-                return (value2 - 0x20000000);
+                return Converter.GetBigEndian(br.ReadInt32()) - 0x20000000;
             }
         }
         throw new Exception(this.ToString() + " readLength, invalid number:" + first);

@@ -402,7 +402,7 @@ namespace Protocol
 
 				if (st == Status.Type || st == Status.Array_Right)
 				{
-					var = Var.fromString(mc.structs, typename, st == Status.Array_Right ? true : false);
+					var = Var.fromString(mc.structs, typename, st == Status.Array_Right);
 					var.name = input.value;
 					st = Status.Name;
 					return true;
