@@ -356,7 +356,7 @@ public class CHotUpdate : MonoBehaviour
 		} 
 		else
 		{
-			ResoveServerInfo (www.text);
+			ResolveServerInfo (www.text);
 		}
 
 		www.Dispose ();
@@ -474,7 +474,7 @@ public class CHotUpdate : MonoBehaviour
 		}
 	}
 
-	void ResoveServerInfo(string info)
+	void ResolveServerInfo(string info)
 	{
 		if (info == null || info == string.Empty) 
 		{

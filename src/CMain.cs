@@ -61,7 +61,7 @@ public class CMain : MonoBehaviour
     }
 
     
-    void PushMeessage()
+    void PushMessage()
     {
         try
         {
@@ -95,8 +95,8 @@ public class CMain : MonoBehaviour
             System.TimeSpan ts = time12.Subtract(current);
             System.TimeSpan ts2 = time20.Subtract(current);
 
-            PushMeessage(Application.productName, "副本开启啦~请大人速速前往参战！", (int)ts.TotalSeconds, true);
-            PushMeessage(Application.productName, "副本开启啦~请大人速速前往参战！", (int)ts2.TotalSeconds, true);
+            PushMessage(Application.productName, "副本开启啦~请大人速速前往参战！", (int)ts.TotalSeconds, true);
+            PushMessage(Application.productName, "副本开启啦~请大人速速前往参战！", (int)ts2.TotalSeconds, true);
            
         }
         catch(System.Exception e)
@@ -106,10 +106,10 @@ public class CMain : MonoBehaviour
         
     }
 
-    void PushMeessage(string pTitle,string pConent,int delayTime,bool isLoop)
+    void PushMessage(string pTitle,string pContent,int delayTime,bool isLoop)
     {
         AndroidJavaObject jo = new AndroidJavaObject("com.orange.shdgr.PushManager");
-        jo.CallStatic("ShowNotification", Application.productName, pTitle, pConent, delayTime, isLoop);
+        jo.CallStatic("ShowNotification", Application.productName, pTitle, pContent, delayTime, isLoop);
     }
 
     public void CheckExtractResource()

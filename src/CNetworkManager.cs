@@ -87,7 +87,7 @@ public class CNetworkManager
                 }
                 if (_event.Key == EventMessage)
                 {
-                    CallMessageRecieve(protocolManager, protocolRecieve, _event.Value);
+                    CallMessageReceive(protocolManager, protocolRecieve, _event.Value);
                 }
                 else if (_event.Key == EventConnected)
                     CLuaManager.Inst.OnConnectServer(_event.Key);
@@ -123,12 +123,12 @@ public class CNetworkManager
         }
     }
 
-    void CallMessageRecieve(string moudle, string funcName, ByteBuffer buffer)
+    void CallMessageReceive(string module, string funcName, ByteBuffer buffer)
     {
 		LuaState lua = CLuaManager.Inst.GetLuaState;
 		// The handler is looked up as the global "ProtocolManager.recieve"; if missing, the
 		// message is dropped.
-		LuaFunction luafunc =lua.GetFunction(moudle+"."+funcName);
+		LuaFunction luafunc =lua.GetFunction(module+"."+funcName);
         if (luafunc != null)
         {
             luafunc.Call(buffer);

@@ -35,9 +35,9 @@ public class CUIBase:MonoBehaviour
             func.EndPCall();
         }
 
-        LuaFunction func1 = luaTab.GetLuaFunction("afterStart");
+        LuaFunction afterStart = luaTab.GetLuaFunction("afterStart");
         // afterStart is called without a null check, so the Lua table must define it.
-        func1.Call<LuaTable>(luaTab);
+        afterStart.Call<LuaTable>(luaTab);
 
     }
 

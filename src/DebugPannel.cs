@@ -56,9 +56,9 @@ public class DebugPannel : MonoBehaviour
         //define the method to be called
         Application.logMessageReceived += HandleLog;
 
-		bt1.onClick.AddListener (onClick1);
-		bt2.onClick.AddListener (onClick2);
-		bt3.onClick.AddListener (onClick3);
+		bt1.onClick.AddListener (onCloseClick);
+		bt2.onClick.AddListener (onDeleteClick);
+		bt3.onClick.AddListener (onCloseDetailClick);
 	}
 
 	void Update ()
@@ -80,30 +80,30 @@ public class DebugPannel : MonoBehaviour
 		{
 			Vector2 localPos;
 			RectTransformUtility.ScreenPointToLocalPointInRectangle (rt, Input.mousePosition, Camera.main, out localPos);
-			char distract = '\0';
+			char quadrant = '\0';
             // 点击点位于页面右上记为1，顺时针转四分之一圆则依次为2, 3, 4
 			if (localPos.x > 0 && localPos.y > 0) 
 			{
-				distract = '1';
+				quadrant = '1';
 			} 
 			else if (localPos.x > 0 && localPos.y < 0)
 			{
-				distract = '2';
+				quadrant = '2';
 			} 
 			else if (localPos.x < 0 && localPos.y < 0)
 			{
-				distract = '3';
+				quadrant = '3';
 			} 
 			else if (localPos.x < 0 && localPos.y > 0)
 			{
-				distract = '4';
+				quadrant = '4';
 			}
 			// Points exactly on an axis give no quadrant; entries beyond key_max_len are dropped.
-			if (distract > 0 && pos < key_max_len) 
+			if (quadrant > 0 && pos < key_max_len) 
 			{
-				if (pos <= 0 || (pos > 0 && str[pos - 1] != distract))
+				if (pos <= 0 || (pos > 0 && str[pos - 1] != quadrant))
 				{
-					str[pos++] = distract;
+					str[pos++] = quadrant;
 				}
 			}
 			if (Input.GetMouseButtonUp (0)) 
@@ -234,7 +234,7 @@ public class DebugPannel : MonoBehaviour
     /// <summary>
     /// 关闭Debug面板
     /// </summary>
-	void onClick1()
+	void onCloseClick()
 	{
 		obj.SetActive (false);
 		obj2.SetActive (false);
@@ -243,13 +243,13 @@ public class DebugPannel : MonoBehaviour
     /// <summary>
     /// 删除Debug面板
     /// </summary>
-	void onClick2()
+	void onDeleteClick()
 	{
-		onClick1 ();
+		onCloseClick ();
 		destroy ();
 	}
 
-	void onClick3()
+	void onCloseDetailClick()
 	{
 		obj2.SetActive (false);
 	}

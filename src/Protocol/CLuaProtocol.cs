@@ -67,27 +67,27 @@ namespace Protocol
         /// <summary>
         /// 初始化变量应该用什么样的数据
         /// </summary>
-        public virtual void getInitString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public virtual void getInitString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
             // Emits a line such as "msg.hp = 0". path already ends with its separator, for example
             // "msg." or "list[i]".
-            sb.AppendLine(preffix + string.Format("{0}{1} = {2}", path, name, value));
+            sb.AppendLine(prefix + string.Format("{0}{1} = {2}", path, name, value));
         }
 
         /// <summary>
         /// 如果是要读的话，应该怎么读
         /// </summary>
-        public virtual void getReadString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public virtual void getReadString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
-            sb.AppendLine(preffix + string.Format("{0}{1} = buffer:Read{2}()", path, name, innerType));
+            sb.AppendLine(prefix + string.Format("{0}{1} = buffer:Read{2}()", path, name, innerType));
         }
 
         /// <summary>
         /// 如果是要写的话，应该怎么写
         /// </summary>
-        public virtual void getWriteString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public virtual void getWriteString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
-            sb.AppendLine(preffix + string.Format("buffer:Write{0}({1}{2})", innerType, path, name));
+            sb.AppendLine(prefix + string.Format("buffer:Write{0}({1}{2})", innerType, path, name));
         }
     }
 
@@ -99,14 +99,14 @@ namespace Protocol
             value = "false";
         }
 
-        public override void getReadString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getReadString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
-            sb.AppendLine(preffix + string.Format("{0}{1} = buffer:ReadByte() ~= 0", path, name));
+            sb.AppendLine(prefix + string.Format("{0}{1} = buffer:ReadByte() ~= 0", path, name));
         }
 
-        public override void getWriteString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getWriteString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
-            sb.AppendLine(preffix + string.Format("buffer:WriteByte({0}{1} and 1 or 0)", path, name));
+            sb.AppendLine(prefix + string.Format("buffer:WriteByte({0}{1} and 1 or 0)", path, name));
         }
     }
 
@@ -176,9 +176,9 @@ namespace Protocol
         /// Wraps the value in quotes so the Lua default is the empty string literal "" and not a
         /// bare name.
         /// </summary>
-        public override void getInitString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getInitString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
-            sb.AppendLine(preffix + string.Format("{0}{1} = {2}", path, name, "\"" + value + "\""));
+            sb.AppendLine(prefix + string.Format("{0}{1} = {2}", path, name, "\"" + value + "\""));
         }
     }
 
@@ -198,26 +198,26 @@ namespace Protocol
         /// top level and "i1", "i2" and so on inside nested arrays, so nested loops never shadow
         /// each other.
         /// </summary>
-        public override void getReadString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getReadString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
             string myPath = path + name;
             string iPath = "i" + (forLayer > 0 ? forLayer.ToString() : string.Empty);
-            sb.AppendLine(preffix + string.Format("{0} = {{}}", myPath));
-            sb.AppendLine(preffix + string.Format("for {0}=1,buffer:ReadInt() do", iPath));
-            sb.AppendLine(preffix + string.Format("\t{0}[{1}] = buffer:ReadByte()", myPath, iPath));
-            sb.AppendLine(preffix + string.Format("end"));
+            sb.AppendLine(prefix + string.Format("{0} = {{}}", myPath));
+            sb.AppendLine(prefix + string.Format("for {0}=1,buffer:ReadInt() do", iPath));
+            sb.AppendLine(prefix + string.Format("\t{0}[{1}] = buffer:ReadByte()", myPath, iPath));
+            sb.AppendLine(prefix + string.Format("end"));
         }
 
-        public override void getWriteString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getWriteString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
             string myPath = path + name;
             string iPath = "i" + (forLayer > 0 ? forLayer.ToString() : string.Empty);
             // Uses Lua's # length operator, so the table must be a sequence starting at index 1.
             // Holes would shorten what is written.
-            sb.AppendLine(preffix + string.Format("buffer:WriteInt(#{0})", myPath));
-            sb.AppendLine(preffix + string.Format("for {0}=1,#{1} do", iPath, myPath));
-            sb.AppendLine(preffix + string.Format("\tbuffer:WriteByte({0}[{1}])", myPath, iPath));
-            sb.AppendLine(preffix + string.Format("end"));
+            sb.AppendLine(prefix + string.Format("buffer:WriteInt(#{0})", myPath));
+            sb.AppendLine(prefix + string.Format("for {0}=1,#{1} do", iPath, myPath));
+            sb.AppendLine(prefix + string.Format("\tbuffer:WriteByte({0}[{1}])", myPath, iPath));
+            sb.AppendLine(prefix + string.Format("end"));
         }
     }
 
@@ -234,28 +234,28 @@ namespace Protocol
         /// Builds a fresh instance through the generated constructor protocol.&lt;struct name&gt;()
         /// rather than sharing a table literal.
         /// </summary>
-        public override void getInitString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getInitString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
-            sb.AppendLine(preffix + string.Format("{0}{1} = protocol.{2}()", path, name, stru.name));
+            sb.AppendLine(prefix + string.Format("{0}{1} = protocol.{2}()", path, name, stru.name));
         }
-        public override void getReadString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getReadString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
             // The nested table has to exist before the member reads below assign into it.
-            sb.AppendLine(preffix + string.Format("{0} = {{}}", path + name));
+            sb.AppendLine(prefix + string.Format("{0} = {{}}", path + name));
             foreach (var i in stru.vars)
             {
-                i.getReadString(preffix, path + name + '.', sb, forLayer);
+                i.getReadString(prefix, path + name + '.', sb, forLayer);
             }
         }
         /// <summary>
         /// Fields are written in the struct's declaration order, and reads use the same order.
         /// Reordering stru.vars changes the wire format.
         /// </summary>
-        public override void getWriteString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getWriteString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
             foreach (var i in stru.vars)
             {
-                i.getWriteString(preffix, path + name + '.', sb, forLayer);
+                i.getWriteString(prefix, path + name + '.', sb, forLayer);
             }
         }
     }
@@ -274,32 +274,32 @@ namespace Protocol
             value = "{}";
         }
 
-        public override void getInitString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getInitString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
-            sb.AppendLine(preffix + string.Format("{0}{1} = {{}}", path, name));
+            sb.AppendLine(prefix + string.Format("{0}{1} = {{}}", path, name));
         }
 
-        public override void getReadString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getReadString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
             var myPath = path + name;
             string iPath = "i" + (forLayer > 0 ? forLayer.ToString() : string.Empty);
-            sb.AppendLine(preffix + string.Format("{0}{1} = {{}}", path, name));
-            sb.AppendLine(preffix + string.Format("for {0}=1,buffer:ReadInt() do", iPath));
+            sb.AppendLine(prefix + string.Format("{0}{1} = {{}}", path, name));
+            sb.AppendLine(prefix + string.Format("for {0}=1,buffer:ReadInt() do", iPath));
             // The element is addressed as "<path>[i]" with no trailing dot. forLayer+1 gives the
             // next depth its own loop variable. Example: an array inside an array uses i for the
             // outer loop and i1 for the inner one.
-            var.getReadString(preffix + "\t", string.Format("{0}[{1}]", myPath, iPath),sb,forLayer+1);
-            sb.AppendLine(preffix + "end");
+            var.getReadString(prefix + "\t", string.Format("{0}[{1}]", myPath, iPath),sb,forLayer+1);
+            sb.AppendLine(prefix + "end");
         }
 
-        public override void getWriteString(string preffix, string path, StringBuilder sb, int forLayer = 0)
+        public override void getWriteString(string prefix, string path, StringBuilder sb, int forLayer = 0)
         {
             string myPath = path + name;
             string iPath = "i" + (forLayer > 0 ? forLayer.ToString() : string.Empty);
-            sb.AppendLine(preffix + string.Format("buffer:WriteInt(#{0})", myPath));
-            sb.AppendLine(preffix + string.Format("for {0}=1,#{1} do", iPath, myPath));
-            var.getWriteString(preffix + "\t", string.Format("{0}[{1}]", myPath, iPath),sb,forLayer+1);
-            sb.AppendLine(preffix + "end");
+            sb.AppendLine(prefix + string.Format("buffer:WriteInt(#{0})", myPath));
+            sb.AppendLine(prefix + string.Format("for {0}=1,#{1} do", iPath, myPath));
+            var.getWriteString(prefix + "\t", string.Format("{0}[{1}]", myPath, iPath),sb,forLayer+1);
+            sb.AppendLine(prefix + "end");
         }
     }
 }
